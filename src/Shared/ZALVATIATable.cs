@@ -1,0 +1,6 @@
+namespace ZALVATIA.Reporting.Shared
+{
+    public class ZALVATIATable : ZALVATIAItem
+    {
+    }
+}
