@@ -214,9 +214,9 @@ namespace ZALVATIA.Reporting.Renders.Html
             ((ZALVATIAImage)item).Image.Save(mstr, System.Drawing.Imaging.ImageFormat.Png);
 
             string style = renderStyle(item.Style);
-            // The generated style ends with the closing quote, so inserting at Length - 1 places
-            // the image declarations inside the style attribute rather than after it.
-            style = style.Insert(style.Length - 1, string.Format("background-image: url(data:image/png;base64,{0}); background-size: contain; background-repeat: no-repeat; display:inline-block", Convert.ToBase64String(mstr.ToArray())));
+            // The image declarations go before the closing quote of the style attribute, which is
+            // the first quote after "style='" (values are encoded) whether or not a class follows.
+            style = style.Insert(style.IndexOf('\'', "style='".Length), string.Format("background-image: url(data:image/png;base64,{0}); background-size: contain; background-repeat: no-repeat; display:inline-block", Convert.ToBase64String(mstr.ToArray())));
 
             #endregion
             sb.AppendLine(String.Format("<div {0}></div>",style));

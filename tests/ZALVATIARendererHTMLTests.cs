@@ -86,9 +86,9 @@ namespace ZALVATIA.Reporting.Tests
         }
 
         [Fact]
-        public void Image_is_embedded_as_base64_png_inside_the_style()
+        public void Image_is_embedded_as_base64_png_inside_the_style_with_or_without_a_class()
         {
-            foreach (string cssClass in new[] { "" })
+            foreach (string cssClass in new[] { "", "logo" })
             {
                 ZALVATIAImage image = new ZALVATIAImage { Image = new Bitmap(4, 4) };
                 image.Style.Width = 20;
