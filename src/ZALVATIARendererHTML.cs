@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using ZALVATIA.Reporting.Shared;
 
 namespace ZALVATIA.Reporting.Renders.Html
@@ -25,7 +26,7 @@ namespace ZALVATIA.Reporting.Renders.Html
             var assembly = System.Reflection.Assembly.GetExecutingAssembly();
 
 
-            StreamReader str = new StreamReader(assembly.GetManifestResourceStream("ZALVATIA.Reporting.Renders.Html.ZALVATIADocument.html"));
+            using StreamReader str = new StreamReader(assembly.GetManifestResourceStream("ZALVATIA.Reporting.Renders.Html.ZALVATIADocument.html"));
             #endregion            
 
 
@@ -358,10 +359,10 @@ namespace ZALVATIA.Reporting.Renders.Html
             sb.Append("style='");
 
             if (style.Height.HasValue)
-                sb.AppendFormat("height:{0}{1}; ", style.Height, style.getUnitString().ToLower());
+                sb.AppendFormat(CultureInfo.InvariantCulture, "height:{0}{1}; ", style.Height, style.getUnitString().ToLower());
 
             if (style.Width.HasValue)
-                sb.AppendFormat("width:{0}{1}; ", style.Width, style.getUnitString().ToLower());
+                sb.AppendFormat(CultureInfo.InvariantCulture, "width:{0}{1}; ", style.Width, style.getUnitString().ToLower());
 
             if (!style.BackColor.Equals(String.Empty))
                 sb.AppendFormat("background-color:{0}; ", System.Net.WebUtility.HtmlEncode(style.BackColor));
@@ -372,7 +373,7 @@ namespace ZALVATIA.Reporting.Renders.Html
             // Font size is always in px, whereas height, width, margin and padding use the style's
             // own unit.
             if (style.FontSize > 0)
-                sb.AppendFormat("font-size:{0}{1}; ", style.FontSize, "px");
+                sb.AppendFormat(CultureInfo.InvariantCulture, "font-size:{0}{1}; ", style.FontSize, "px");
 
             // Only one font style is emitted; the enum name lowercased must match the CSS keyword,
             // for example Bold becomes "bold".
@@ -408,7 +409,7 @@ namespace ZALVATIA.Reporting.Renders.Html
                     renderBorderStyle(style.BorderBottomStyle),
                     renderBorderStyle(style.BorderLeftStyle));
 
-                sb.AppendFormat("border-width: {0}{4} {1}{4} {2}{4} {3}{4}; ",
+                sb.AppendFormat(CultureInfo.InvariantCulture, "border-width: {0}{4} {1}{4} {2}{4} {3}{4}; ",
                     style.BorderTop, style.BorderRight, style.BorderBottom, style.BorderLeft, "px");
 
                 sb.AppendFormat("border-color: {0}; ", System.Net.WebUtility.HtmlEncode(Convert.ToString(style.BorderColor)));
@@ -417,10 +418,10 @@ namespace ZALVATIA.Reporting.Renders.Html
             // Margins and padding are written only when at least one side is non-zero, so all-zero
             // values leave the browser defaults in place.
             if (checkMarginDefine(style))
-                sb.AppendFormat("margin: {0}{4} {1}{4} {2}{4} {3}{4}; ", style.MarginTop, style.MarginRight, style.MarginBottom, style.MarginLeft, style.getUnitString());
+                sb.AppendFormat(CultureInfo.InvariantCulture, "margin: {0}{4} {1}{4} {2}{4} {3}{4}; ", style.MarginTop, style.MarginRight, style.MarginBottom, style.MarginLeft, style.getUnitString());
 
             if (checkPaddingDefine(style))
-                sb.AppendFormat("padding: {0}{4} {1}{4} {2}{4} {3}{4}; ", style.PaddingTop, style.PaddingRight, style.PaddingBottom, style.PaddingLeft, style.getUnitString());
+                sb.AppendFormat(CultureInfo.InvariantCulture, "padding: {0}{4} {1}{4} {2}{4} {3}{4}; ", style.PaddingTop, style.PaddingRight, style.PaddingBottom, style.PaddingLeft, style.getUnitString());
 
             // page-break-after makes each element that sets PageBreak end a printed page.
             if (style.PageBreak)

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -135,17 +136,30 @@ namespace ZALVATIA.Reporting.Tests
             ZALVATIALabel plain = new ZALVATIALabel { Value = "plain" };
             ZALVATIALabel styled = new ZALVATIALabel { Value = "styled" };
             styled.Style.Unit = ZALVATIAItemStyle.eUnit.Mm;
-            styled.Style.Height = 10;
+            styled.Style.Height = 10.5;
             styled.Style.BorderTopStyle = ZALVATIAItemStyle.eBorderStyle.Dashed;
             styled.Style.BorderTop = 2;
-            styled.Style.MarginLeft = 3;
+            styled.Style.MarginLeft = 3.5;
             styled.Style.BorderColor = "red";
             styled.Style.CssClass = "x";
 
-            string html = ZALVATIARendererHTML.renderToHTML(onePage(plain, styled));
+            // Una cultura con la virgola decimale non deve entrare nel CSS
+            CultureInfo current = CultureInfo.CurrentCulture;
+            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture = comma;
+            string html;
+            try
+            {
+                html = ZALVATIARendererHTML.renderToHTML(onePage(plain, styled));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = current;
+            }
 
             Assert.Contains("<label style=''>plain</label>", html);
-            Assert.Contains("<label style='height:10mm; border-style: dashed none none none; border-width: 2px 0px 0px 0px; border-color: red; margin: 0Mm 0Mm 0Mm 3Mm; ' class='x'>styled</label>", html);
+            Assert.Contains("<label style='height:10.5mm; border-style: dashed none none none; border-width: 2px 0px 0px 0px; border-color: red; margin: 0Mm 0Mm 0Mm 3.5Mm; ' class='x'>styled</label>", html);
         }
     }
 }
