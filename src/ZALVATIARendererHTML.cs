@@ -324,11 +324,8 @@ namespace ZALVATIA.Reporting.Renders.Html
                         }
                         else
                         {
-                            // This is the same dictionary instance, so decrementing here consumes
-                            // one skipped row for the column shared by all later rows of the
-                            // table.
-                            System.Collections.Generic.IDictionary<int, int> rowSpanShiftVariable = _RowSpan;
-                            rowSpanShiftVariable[cell.Column] = rowSpanShiftVariable[cell.Column] - 1;
+                            // The covered cell consumes one skipped row for its column.
+                            _RowSpan[cell.Column]--;
                         }
                     }
                     else
