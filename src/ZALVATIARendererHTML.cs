@@ -268,7 +268,7 @@ namespace ZALVATIA.Reporting.Renders.Html
                             // After a cell with ColSpan 3, _ColSpan becomes 2, so the next two
                             // cells in the row are skipped by the else branch below. A ColSpan of
                             // 0 or 1 leaves the counter unchanged.
-                            _ColSpan = cell.ColSpan <= 1 ? _ColSpan : (_ColSpan = cell.ColSpan - 1);
+                            _ColSpan = cell.ColSpan <= 1 ? _ColSpan : cell.ColSpan - 1;
 
                             // Imposto la variabile di controllo dello spanning di righe
                             if (cell.RowSpan > 0)
