@@ -474,13 +474,13 @@ namespace ZALVATIA.Reporting.Renders.Html
         /// <summary>
         /// A null or unmapped border style returns an empty string rather than a CSS keyword.
         /// </summary>
-        private static string renderBorderStyle(ZALVATIAItemStyle.eBorderStyle? BorderStyke)
+        private static string renderBorderStyle(ZALVATIAItemStyle.eBorderStyle? BorderStyle)
         {
             string retVal = "";
 
-            if (BorderStyke.HasValue)
+            if (BorderStyle.HasValue)
             {
-                switch (BorderStyke)
+                switch (BorderStyle)
                 {
                     case ZALVATIAItemStyle.eBorderStyle.None:
                         retVal = "none";
